@@ -9,6 +9,7 @@ using FenteVex_Model.Models.SliderMaster;
 using System;
 using System.Linq;
 using Utility;
+using ContentDisplay = Utility.SliderDisplayType;
 
 namespace CybeVel.Helper
 {
@@ -30,7 +31,7 @@ namespace CybeVel.Helper
         /// <param name="orderCall"></param>
         /// <returns></returns>
         public static IQueryable<TEntity> EntitySortByDatatableParam<TEntity>(
-        IQueryable<TEntity> queryTable,
+        this IQueryable<TEntity> queryTable,
         DTParameters param,
         Func<IOrderedQueryable<TEntity>, string, IOrderedQueryable<TEntity>> orderCall)
         {

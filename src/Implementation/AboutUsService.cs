@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using FenteVex_Data.Entity;
 using FenteVex_Model.API;
-using FenteVex_Model.Base;
 using FenteVex_Model.Models;
 using CybeVel.Contract;
 using CybeVel.Helper;
@@ -362,7 +361,7 @@ namespace CybeVel.Implementation
                 var data = _context.AboutUs.Where(w => w.Status == (int)Status.Active);
                 response.Data = new AboutsUsDetailApiModel();
 
-                response.Data.Details = await data.Where(w => w.SeoUrl.Equals(seoUrl, StringComparison.OrdinalIgnoreCase)).Select(s => new AboutUsApiModel
+                response.Data.Details = await data.Where(w => w.SeoUrl.ToLower() == seoUrl.ToLower()).Select(s => new AboutUsApiModel
                 {
                     Address = s.Address,
                     Content = s.Description,
@@ -401,7 +400,7 @@ namespace CybeVel.Implementation
 
                     foreach (var item in response.Data.Details.SlidesItems)
                     {
-                        var sliderImage = await _context.ImageManagement.Where(w => w.Status == (int)Status.Active && w.ItemType == (int)ImageType.Slider && w.ReferenceId == item.Id).FirstOrDefaultAsync();
+                        var sliderImage = await _context.ImageManagement.Where(w => w.Status == (int)Status.Active && w.ItemType == (int)ImageType.SliderItem && w.ReferenceId == item.Id).FirstOrDefaultAsync();
                         if (!String.IsNullOrWhiteSpace(sliderImage?.Url))
                         {
                             item.SliderImageUrl = _fileUploader.GetFileUrl(sliderImage?.Url);

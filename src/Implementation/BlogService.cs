@@ -412,7 +412,7 @@ namespace CybeVel.Implementation
             try
             {
                 // The address match ignores case, and only active posts are returned.
-                var entity = await _context.Blogs.Where(w => w.SeoUrl.Equals(seoUrl, StringComparison.OrdinalIgnoreCase) && w.Status == (int)FenteVex_Data.Entity.Status.Active)
+                var entity = await _context.Blogs.Where(w => w.SeoUrl.ToLower() == seoUrl.ToLower() && w.Status == (int)FenteVex_Data.Entity.Status.Active)
                     .Select(s => new BlogDetailApiModel
                     {
                         Id = s.Id,

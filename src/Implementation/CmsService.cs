@@ -18,6 +18,7 @@ namespace CybeVel.Implementation
     using System.Linq.Expressions;
     using System.Threading.Tasks;
     using Utility;
+    using Status = Utility.Status;
     #endregion
 
     public class CmsService : ICmsService
@@ -467,7 +468,7 @@ namespace CybeVel.Implementation
             {
                 // The SEO URL match is meant to ignore case. Only active pages are returned;
                 // anything else gives a null Data with Status true.
-                var query = _context.Cmsmanagement.Where(w => w.SeoUrl.Equals(seoUrl, StringComparison.OrdinalIgnoreCase) && w.Status == (short)Status.Active);
+                var query = _context.Cmsmanagement.Where(w => w.SeoUrl.ToLower() == seoUrl.ToLower() && w.Status == (short)Status.Active);
 
                 response.Data = await query.Select(s => new CmsApiModel()
                 {
@@ -538,6 +539,7 @@ namespace CybeVel.Implementation
                 {
                     response.Message = Messages.NoRecordFound;
                     response.Status = false;
+                    return response;
                 }
                 var searchData1 = new List<SearchListApiModel>();
                 var cmsQuery = _context.Cmsmanagement.Where(w => w.Status == (short)Status.Active);

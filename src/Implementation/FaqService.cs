@@ -101,7 +101,7 @@ namespace CybeVel.Implementation
                 // PageIndex is zero-based from the caller but GetPaged takes a one-based page: 0
                 // becomes 1 and 2 becomes 3. Both 0 and 1 passed in therefore differ only by the
                 // explicit zero check.
-                dtInput = dtInput.GetPaged(list, dtParam.PageIndex == 0 ? 1 : dtParam.PageIndex + 1, dtParam.Length);
+                dtInput = list.GetPaged(dtParam.PageIndex == 0 ? 1 : dtParam.PageIndex + 1, dtParam.Length);
 
                 foreach (var item in dtInput.Results)
                 {

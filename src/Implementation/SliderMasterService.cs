@@ -1,6 +1,5 @@
 using FenteVex_Data.Entity;
 using FenteVex_Model.API;
-using FenteVex_Model.Models.About;
 using FenteVex_Model.Models.SliderMaster;
 using CybeVel.Contract;
 using CybeVel.Helper;

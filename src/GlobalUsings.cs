@@ -1,0 +1,2 @@
+// Status is named by FenteVex_Data.Entity and Utility both; the services mean Utility's.
+global using Status = Utility.Status;
