@@ -103,9 +103,9 @@ namespace CybeVel.Implementation
                     // The trimmed, lower-cased term is written back into dtParam, so the caller's
                     // parameters change too.
                     dtParam.Search.Value = dtParam.Search.Value.Trim().ToLower();
-                    query = query.Where(x => x.FirstName.ToLower().Contains(dtParam.Search.Value) ||
-                                             x.LastName.ToLower().Contains(dtParam.Search.Value) ||
-                                             x.Role.ToLower().Contains(dtParam.Search.Value)
+                    query = query.Where(x => (x.FirstName ?? "").ToLower().Contains(dtParam.Search.Value) ||
+                                             (x.LastName ?? "").ToLower().Contains(dtParam.Search.Value) ||
+                                             (x.Role ?? "").ToLower().Contains(dtParam.Search.Value)
                                     );
                 }
                 // Sorting is applied before counting and paging so each page follows the requested
