@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Utility;
 using Xunit;
+using static CybeVel.Tests.TestHost;
 
 namespace CybeVel.Tests
 {
@@ -26,11 +27,6 @@ namespace CybeVel.Tests
             var r = await TestHost.Get<IBlogService>().SaveAsync(new BlogModel { Title = title, AuthorName = author, CategoryId = category, Content = content, Status = 1, IsFistShow = firstShow, BannerImage = TestHost.Image() });
             Assert.True(r.Status, r.Message);
             return Db().Blogs.Single(b => b.Title == title);
-        }
-
-        private static void NotFound(params ResponseStatus[] results)
-        {
-            Assert.All(results, r => Assert.Equal((false, Messages.NoRecordFound), (r.Status, r.Message)));
         }
 
         // Job 8: categories saved, listed (active dropdown; searched, sorted, paged grid), read, renamed, soft-deleted.

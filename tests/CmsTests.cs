@@ -10,6 +10,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Utility;
 using Xunit;
+using static CybeVel.Tests.TestHost;
 
 namespace CybeVel.Tests
 {
@@ -313,12 +314,6 @@ namespace CybeVel.Tests
             new MenuItems { MenuTitle = title, MenuHeading = title, Page = "page", NavigationUrl = 1, DisplayOrder = order, IncludeInSitemap = sitemap, SeoUrl = seo };
 
         private static TabListItems Tab(string title, int order) => new TabListItems { Title = title, Content = title, DisplayOrder = order };
-
-        private static void NotFound(ResponseStatus response)
-        {
-            Assert.False(response.Status);
-            Assert.Equal(Messages.NoRecordFound, response.Message);
-        }
 
         private static void InOrder(params int[] positions)
         {

@@ -12,17 +12,13 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using Utility;
 using Xunit;
+using static CybeVel.Tests.TestHost;
 
 namespace CybeVel.Tests
 {
     public class FaqSettingsTests
     {
         internal static string G() => Guid.NewGuid().ToString();
-
-        private static void NotFound(params ResponseStatus[] results)
-        {
-            Assert.All(results, r => Assert.Equal((false, Messages.NoRecordFound), (r.Status, r.Message)));
-        }
 
         private static Guid IdOf<T>(IQueryable<T> rows) where T : AuditEntity => Guid.Parse(rows.Single().Id);
 

@@ -60,6 +60,14 @@ namespace CybeVel.Tests
 
         public static string WebRoot => (shared ??= Build()).GetRequiredService<Microsoft.AspNetCore.Hosting.IWebHostEnvironment>().WebRootPath;
 
+        /// <summary>
+        /// Each result failed with Messages.NoRecordFound.
+        /// </summary>
+        public static void NotFound(params ResponseStatus[] results)
+        {
+            Assert.All(results, r => Assert.Equal((false, Messages.NoRecordFound), (r.Status, r.Message)));
+        }
+
         public static string Unique(string prefix) => prefix + " " + Guid.NewGuid().ToString("N").Substring(0, 10);
 
         /// <summary>
