@@ -210,6 +210,14 @@ namespace CybeVel.Tests
             Assert.Equal((short)Status.Deleted, db.SliderItems.Single(s => s.Id == three).Status);
             Assert.Equal((short)Status.Deleted, db.ImageManagement.Single(i => i.ReferenceId == three).Status);
 
+            // A new file reaches a slide that had no image, and testimonial slides keep their own upload.
+            var quote = await SaveSlider("page", TestHost.Unique("Tst"), SliderDisplayType.Testimonial, 1, Slide("q", 1), new SliderListItems { Content = "bare", DisplayOrder = 2 });
+            var quotes = (await Sliders().GetAsync(Guid.Parse(quote))).Data;
+            Assert.Null(quotes.SliderItems[1].SlideItemsImageUrl);
+            quotes.SliderItems.ForEach(s => s.SliderItemsImage = TestHost.Image());
+            Assert.True((await Sliders().UpdateAsync(quotes)).Status);
+            Assert.All((await Sliders().GetAsync(Guid.Parse(quote))).Data.SliderItems, s => Assert.StartsWith("uploads/CMS/testimonial/", s.SlideItemsImageUrl));
+
             var plain = await SaveSlider("page", TestHost.Unique("Txt"), SliderDisplayType.CounterSlider, 2, Slide("n", 1));
             var plainSlide = Db().SliderItems.Single(s => s.SliderMasterId == plain).Id;
             Assert.False(Db().ImageManagement.Any(i => i.ReferenceId == plainSlide));

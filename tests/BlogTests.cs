@@ -97,6 +97,7 @@ namespace CybeVel.Tests
             var got = (await svc.GetAsync(Guid.Parse(one.Id))).Data;
             var img = Db().ImageManagement.Single(i => i.ReferenceId == one.Id);
             Assert.Equal(("banner.png", got.BannerURL, (short)1, (short)1), (got.BannerName, img.Url, img.ItemType, img.Status));
+            Assert.Equal(one.CreatedOn, got.CreatedOn);
             Assert.True(File.Exists(Path.Combine(TestHost.WebRoot, got.BannerURL)));
 
             got.SeoURL = two.SeoUrl.ToUpper();

@@ -84,6 +84,7 @@ namespace CybeVel.Tests
             }
             var dropdown = (await svc.GetListAsync()).Data.Select(x => x.Value).ToList();
             Assert.Single(dropdown, catA.Id);
+            Assert.Equal(catA.Name, (await svc.GetListAsync()).Data.Single(x => x.Value == catA.Id).Text);
             Assert.DoesNotContain(catB.Id, dropdown);
             Assert.DoesNotContain(stray, dropdown);
 

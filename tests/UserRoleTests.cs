@@ -171,6 +171,18 @@ namespace CybeVel.Tests
             Assert.True(Users().UpsertAsync(keep).Status);
             Assert.Equal(("Anne", hash), (Stored(id).FirstName, Stored(id).PasswordHash));
             Assert.Equal(new[] { role }, RoleRows(id));
+            // A weak password or an unknown role is refused, and the stored password and role stay.
+            (keep.Password, keep.FirstName) = ("weak", "Weak");
+            Assert.False(Users().UpsertAsync(keep).Status);
+            Assert.Equal(("Anne", hash), (Stored(id).FirstName, Stored(id).PasswordHash));
+            (keep.Password, keep.Role) = (null, TestHost.Unique("none"));
+            Assert.False(Users().UpsertAsync(keep).Status);
+            Assert.Equal(new[] { role }, RoleRows(id));
+            // A new password ends the sessions that the old one opened.
+            var stamp = Stored(id).SecurityStamp;
+            (keep.Password, keep.Role) = ("N3wPassw0rd!", null);
+            Assert.True(Users().UpsertAsync(keep).Status);
+            Assert.NotEqual(stamp, Stored(id).SecurityStamp);
 
             keep.Id = other;
             var clash = Users().UpsertAsync(keep);

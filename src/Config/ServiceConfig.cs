@@ -24,7 +24,7 @@ namespace CybeVel.Config
         {
             // Builds a separate provider from the registrations so far, only to read AppSettings;
             // AppSettings must be configured before this call.
-            var provider = services.BuildServiceProvider();
+            using var provider = services.BuildServiceProvider();
             var settings = provider.GetService<IOptions<AppSettings>>().Value;
             #region Database
             // Both the context and its options are scoped, giving one context per request.
@@ -71,7 +71,7 @@ namespace CybeVel.Config
         {
             // Builds another temporary provider for the same settings, because this method can
             // also be called on its own.
-            var provider = services.BuildServiceProvider();
+            using var provider = services.BuildServiceProvider();
             var settings = provider.GetService<IOptions<AppSettings>>().Value;
             #region Database
             services.AddDbContext<FertiltyContext>(options =>
@@ -111,7 +111,7 @@ namespace CybeVel.Config
             // Stamps local time even though the variable is named utcNow.
             var utcNow = System.DateTime.Now;
             // A scope is created because the role and user managers are scoped services.
-            var scope = serviceProvider.GetRequiredService<IServiceScopeFactory>().CreateScope();
+            using var scope = serviceProvider.GetRequiredService<IServiceScopeFactory>().CreateScope();
             var RoleManager = scope.ServiceProvider.GetRequiredService<RoleManager<ApplicationRole>>();
             var UserManager = scope.ServiceProvider.GetRequiredService<UserManager<ApplicationUser>>();
             // Seeding is keyed on the role: once SuperUser exists, nothing below runs, even if the

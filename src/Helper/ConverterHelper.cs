@@ -123,6 +123,7 @@ namespace CybeVel.Helper
                 CreatedBy = model.CreatedBy,
                 UpdatedBy = model.UpdatedBy,
                 CreatedOn = model.CreatedOn,
+                Id = model.Id.ToString(),
                 DisplayOrder = model.DisplayOrder,
                 Title = model.Title,
                 AuthorName = model.AuthorName,
@@ -152,6 +153,7 @@ namespace CybeVel.Helper
             return new BlogModel()
             {
                 CreatedBy = entity.CreatedBy,
+                CreatedOn = entity.CreatedOn,
                 UpdatedOn = entity.UpdatedOn,
                 UpdatedBy = entity.UpdatedBy,
                 Id = Guid.Parse(entity.Id),

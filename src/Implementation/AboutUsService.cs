@@ -137,9 +137,9 @@ namespace CybeVel.Implementation
 
                 // The SEO address is compared case-insensitively, and only against active entries.
                 // On create, a clash does not fail the save. The address gets "-new" appended
-                // once, so "team" becomes "team-new". A second clash on "team-new" is not checked
-                // again.
-                if(_context.AboutUs.Any(w=>w.Status==(int)Status.Active && w.SeoUrl.ToLower() ==entity.SeoUrl.ToLower()))
+                // until it is free, so "team" becomes "team-new", or "team-new-new" when
+                // "team-new" is taken too.
+                while(_context.AboutUs.Any(w=>w.Status==(int)Status.Active && w.SeoUrl.ToLower() ==entity.SeoUrl.ToLower()))
                 {
                     entity.SeoUrl += "-new";
                 }

@@ -191,11 +191,13 @@ namespace CybeVel.Implementation
                     }
                     else
                     {
-                        // Only DisplayOrder, Name and Status are copied onto the tracked entity.
-                        // Other columns keep their stored values.
+                        // Only DisplayOrder, Name, Status and the update audit values are copied
+                        // onto the tracked entity. Other columns keep their stored values.
                         resultQ.DisplayOrder = model.DisplayOrder;
                         resultQ.Name = model.Name;
                         resultQ.Status = model.Status;
+                        resultQ.UpdatedBy = model.UpdatedBy;
+                        resultQ.UpdatedOn = model.UpdatedOn;
                         await _context.SaveChangesAsync();
                         response.Status = true;
                         response.Message = string.Format(Messages.Updated, "Brand Category");

@@ -95,10 +95,9 @@ namespace CybeVel.Implementation
                 await _context.Blogs.AddAsync(entity);
 
                 // The check runs against the database before SaveChangesAsync, so the new entity
-                // is not counted against itself; a clash adds "-new" once, so "my-post" becomes
-                // "my-post-new", and a second clash on the same address is not detected again
-                // here.
-                if (_context.Blogs.Any(w => w.Status == (int)FenteVex_Model.Models.Status.Active && w.SeoUrl.ToLower() == entity.SeoUrl.ToLower()))
+                // is not counted against itself; a clash adds "-new" until the address is free, so
+                // "my-post" becomes "my-post-new", or "my-post-new-new" when that is taken too.
+                while (_context.Blogs.Any(w => w.Status == (int)FenteVex_Model.Models.Status.Active && w.SeoUrl.ToLower() == entity.SeoUrl.ToLower()))
                 {
                     entity.SeoUrl += "-new";
                 }

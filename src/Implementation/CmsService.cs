@@ -184,9 +184,9 @@ namespace CybeVel.Implementation
                     entity.SectionDisplayOrder = sectionDisplayOrder;
                 }
                 // Active pages are checked for a clash with the new SEO URL, ignoring case. On a
-                // clash "-new" is appended once, and the result is not checked again. For example,
-                // "ivf" becomes "ivf-new".
-                if (_context.Cmsmanagement.Any(w => w.Status == (short)Status.Active && w.SeoUrl.ToLower() == entity.SeoUrl.ToLower()))
+                // clash "-new" is appended until the URL is free. For example, "ivf" becomes
+                // "ivf-new".
+                while (_context.Cmsmanagement.Any(w => w.Status == (short)Status.Active && w.SeoUrl.ToLower() == entity.SeoUrl.ToLower()))
                 {
                     // A create therefore goes ahead with the changed URL, while an update with the
                     // same clash throws at the check inside UpdateAsync.

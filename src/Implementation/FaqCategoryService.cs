@@ -171,8 +171,8 @@ namespace CybeVel.Implementation
                 var isEmailExist = IsExist(model.Name, model.Id.ToString());
                 if (!isEmailExist.Status)
                 {
-                    // Audit fields are set on the model, but only Name, Status and DisplayOrder
-                    // are copied onto the stored row below.
+                    // Audit fields are set on the model and copied onto the stored row below with
+                    // Name, Status and DisplayOrder.
                     model.SetBasicValues(_currentUserService.UserId, false);
                     // The Guid is compared as a string, so the stored Id must match Guid.ToString
                     // formatting exactly.
@@ -184,6 +184,8 @@ namespace CybeVel.Implementation
                     dbResult.Name = model.Name;
                     dbResult.Status = (short)model.Status;
                     dbResult.DisplayOrder = model.DisplayOrder;
+                    dbResult.UpdatedBy = model.UpdatedBy;
+                    dbResult.UpdatedOn = model.UpdatedOn;
                     await _context.SaveChangesAsync();
                     result.Status = true;
                     result.Message = string.Format(Messages.Updated, "Faq Category");

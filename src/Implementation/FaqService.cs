@@ -32,9 +32,9 @@ namespace CybeVel.Implementation
             try
             {
                 // Only rows with Status 1 and FaqType 1 contribute, and Distinct collapses
-                // duplicate category values so each appears once. Text and Value are both the raw
-                // Category column.
-                result.Data = await _context.FaqManagement.Where(w => w.Status == 1 && w.FaqType == 1).Select(s => new SelectListItem { Text = s.Category, Value = s.Category }).Distinct().ToListAsync();
+                // duplicate category values so each appears once. Value is the raw Category column
+                // (the category Id) and Text is that category's name.
+                result.Data = await _context.FaqManagement.Where(w => w.Status == 1 && w.FaqType == 1).Join(_context.FaqCategory, f => f.Category, c => c.Id, (f, c) => new SelectListItem { Text = c.Name, Value = f.Category }).Distinct().ToListAsync();
                 result.Status = true;
                 result.Message = Messages.Success;
             }

@@ -299,14 +299,23 @@ namespace CybeVel.Implementation
                         oldSlider.UpdatedOn = entity.UpdatedOn;
 
                         var oldImages = await _context.ImageManagement.Where(w => w.ReferenceId == oldSlider.Id && w.Status == (short)Status.Active && w.ItemType == (short)ImageType.SliderItem).ToListAsync();
-                        // A newly sent image overwrites the name, type and URL on the slide's
-                        // existing image rows instead of adding a new row. When no file is sent,
-                        // the rows keep their old values and are simply reactivated.
+                        // A newly sent image is uploaded once, through the testimonial call for
+                        // testimonial sliders, and overwrites the name, type and URL on the slide's
+                        // existing image rows; a slide of an Image slider without one gets a new
+                        // row. When no file is sent, the rows keep their old values and are simply
+                        // reactivated.
+                        var responseImage = model.SliderItemsImage == null ? null
+                            : entity.DisplayType == (short)SliderDisplayType.Testimonial
+                                ? await _fileUploader.UploadTestimonialAsync(model.SliderItemsImage, "CMS")
+                                : await _fileUploader.UploadAsync(model.SliderItemsImage, "CMS");
+                        if (responseImage != null && oldImages.Count == 0 && (SliderType)entity.SliderType == SliderType.Image)
+                        {
+                            oldImages.Add((await _context.ImageManagement.AddAsync(new ImageManagement { Id = Guid.NewGuid().ToString(), ItemType = (short)ImageType.SliderItem, ReferenceId = oldSlider.Id, CreatedBy = _currentUserService.UserId, CreatedOn = entity.UpdatedOn })).Entity);
+                        }
                         foreach (var image in oldImages)
                         {
-                            if (model.SliderItemsImage != null)
+                            if (responseImage != null)
                             {
-                                var responseImage = await _fileUploader.UploadAsync(model.SliderItemsImage, "CMS");
                                 image.Name = responseImage.Data.FileName;
                                 image.FileType = responseImage.Data.ContentType;
                                 image.Url = responseImage.Data.Path;

@@ -182,30 +182,37 @@ namespace CybeVel.Implementation
                                 data.UpdatedOn = model.UpdatedOn;
                                 data.UpdatedBy = _currentUserService.UserId;
                             }
+                            else
+                            {
+                                throw new Exception(Messages.NoRecordFound);
+                            }
 
-                            // A null password keeps the stored hash. Otherwise the new hash is set
-                            // directly, and the change is saved by the UpdateAsync call below.
-                            if (model.Password != null)
-                                data.PasswordHash = _userManager.PasswordHasher.HashPassword(data, model.Password);
+                            // A null password keeps the stored hash. Otherwise it is reset through
+                            // Identity, which checks the password rules and renews the security
+                            // stamp; a refused password stops the update before anything is saved.
+                            var userResult = model.Password == null ? IdentityResult.Success
+                                : _userManager.ResetPasswordAsync(data, _userManager.GeneratePasswordResetTokenAsync(data).Result, model.Password).Result;
 
-
-                            var userResult = _userManager.UpdateAsync(data).Result;
+                            if (userResult.Succeeded)
+                                userResult = _userManager.UpdateAsync(data).Result;
 
                             if (userResult.Succeeded)
                             {
-                                // Existing roles are removed before the new one is added, so the
-                                // account ends with a single role. GetAsync reads only the first
-                                // role.
+                                // The new role is added before the other roles are removed, so the
+                                // account ends with a single role, and a role that can't be added
+                                // leaves the old ones in place. GetAsync reads only the first role.
                                 if (model.Role != null)
                                 {
                                     var userRoles = _userManager.GetRolesAsync(data).Result;
-                                    var removeUserRolesResult = _userManager.RemoveFromRolesAsync(data, userRoles).Result;
+                                    if (!userRoles.Contains(model.Role, StringComparer.OrdinalIgnoreCase))
+                                        userResult = _userManager.AddToRoleAsync(data, model.Role).Result;
 
-                                    userResult = _userManager.AddToRoleAsync(data, model.Role).Result;
+                                    if (userResult.Succeeded)
+                                        userResult = _userManager.RemoveFromRolesAsync(data, userRoles.Where(x => !string.Equals(x, model.Role, StringComparison.OrdinalIgnoreCase))).Result;
                                 }
 
-                                result.Status = true;
-                                result.Message = Messages.Success;
+                                result.Status = userResult.Succeeded;
+                                result.Message = userResult.Succeeded ? Messages.Success : string.Join(',', userResult.Errors.Select(x => x.Description));
                                 // Data is built from the mapped input rather than the saved
                                 // account.
                                 result.Data = entity.ToType<UserModel>();
@@ -230,8 +237,8 @@ namespace CybeVel.Implementation
                                 var user = _userManager.Users.Where(x => x.Email == entity.Email).FirstOrDefault();
                                 useResult = _userManager.AddToRoleAsync(user, model.Role).Result;
 
-                                result.Status = true;
-                                result.Message = Messages.Success;
+                                result.Status = useResult.Succeeded;
+                                result.Message = useResult.Succeeded ? Messages.Success : string.Join(',', useResult.Errors.Select(x => x.Description));
                                 result.Data = entity.ToType<UserModel>();
                             }
                             else
