@@ -82,9 +82,10 @@ namespace CybeVel.Tests
                 Assert.All(byType, x => Assert.Equal(type, x.FaqType));
                 Assert.Contains(byType, x => x.Question == (type == FaqType.Faq ? word + " one" : other));
             }
-            var dropdown = (await svc.GetListAsync()).Data.Select(x => x.Value).ToList();
+            var items = (await svc.GetListAsync()).Data;
+            var dropdown = items.Select(x => x.Value).ToList();
             Assert.Single(dropdown, catA.Id);
-            Assert.Equal(catA.Name, (await svc.GetListAsync()).Data.Single(x => x.Value == catA.Id).Text);
+            Assert.Equal(catA.Name, items.Single(x => x.Value == catA.Id).Text);
             Assert.DoesNotContain(catB.Id, dropdown);
             Assert.DoesNotContain(stray, dropdown);
 

@@ -304,11 +304,11 @@ namespace CybeVel.Implementation
                         // existing image rows; a slide of an Image slider without one gets a new
                         // row. When no file is sent, the rows keep their old values and are simply
                         // reactivated.
-                        var responseImage = model.SliderItemsImage == null ? null
+                        var responseImage = model.SliderItemsImage == null || (oldImages.Count == 0 && (SliderType)entity.SliderType != SliderType.Image) ? null
                             : entity.DisplayType == (short)SliderDisplayType.Testimonial
                                 ? await _fileUploader.UploadTestimonialAsync(model.SliderItemsImage, "CMS")
                                 : await _fileUploader.UploadAsync(model.SliderItemsImage, "CMS");
-                        if (responseImage != null && oldImages.Count == 0 && (SliderType)entity.SliderType == SliderType.Image)
+                        if (responseImage != null && oldImages.Count == 0)
                         {
                             oldImages.Add((await _context.ImageManagement.AddAsync(new ImageManagement { Id = Guid.NewGuid().ToString(), ItemType = (short)ImageType.SliderItem, ReferenceId = oldSlider.Id, CreatedBy = _currentUserService.UserId, CreatedOn = entity.UpdatedOn })).Entity);
                         }
